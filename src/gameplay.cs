@@ -47,6 +47,8 @@ public class gameplay : MonoBehaviour {
 	void Start () {
 		Time.timeScale = 1;
 		instance = this;
+		// Shows the car chosen in the menu, in both modes.
+		cars.transform.GetChild (mainmenu.currentCar).gameObject.SetActive (true);
 		if (PlayerPrefs.GetInt ("raceMode") == 1) {
 			print ("raceMode On");
 			readySetGoImage.SetActive (true);

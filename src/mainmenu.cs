@@ -80,6 +80,7 @@ public class mainmenu : MonoBehaviour {
 			lvls.transform.GetChild (i).GetComponent<Button> ().interactable = true;
 		}
 		levleselect = false;
+		modeselect = false;
 		AdsManager.Instance.NativeaSmalldestroy ();
 	}
 	IEnumerator crossLoading(){
