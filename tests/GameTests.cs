@@ -47,8 +47,12 @@ public class GameTests {
 		return holder.transform.Cast<Transform> ().Select (child => child.gameObject.activeSelf).ToArray ();
 	}
 
+	string[] Lines () {
+		return output.ToString ().Split ('\n');
+	}
+
 	int Count (string line) {
-		return output.ToString ().Split ('\n').Count (l => l == line);
+		return Lines ().Count (l => l == line);
 	}
 
 	[Fact]
@@ -153,7 +157,7 @@ public class GameTests {
 	public void StoreLinksOpen () {
 		Host.Start ();
 		Play ("Buttons rateUs", "GifCycle", "GifTrain");
-		string[] opened = output.ToString ().Split ('\n').Where (l => l.StartsWith ("open: https://play.google.com/store/apps/details?id=")).Distinct ().ToArray ();
+		string[] opened = Lines ().Where (l => l.StartsWith ("open: https://play.google.com/store/apps/details?id=")).Distinct ().ToArray ();
 		Assert.Equal (3, opened.Length);
 	}
 
