@@ -272,7 +272,13 @@ public class gameplay : MonoBehaviour {
 	}
 	public void racemoderestartBtn(){
 		RaceWinPannel.SetActive (false);
-		mainmenu.instance.RaceModeRestart ();
+		// The menu that set race mode is unloaded with its scene, so the race is set and reloaded here.
+		if (PlayerPrefs.GetInt ("removeads") == 0) {
+			AdsManager.Instance.ShowInterstitial();
+			AdsManager.Instance.nativeaddsmall();
+		}
+		PlayerPrefs.SetInt ("raceMode", 1);
+		Application.LoadLevel (Application.loadedLevel);
 	}
 	/// <summary>
 	/// Runs after RaceRestart's one-second delay and sets up the race UI again, then places
