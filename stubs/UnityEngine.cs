@@ -45,6 +45,8 @@ namespace UnityEngine {
 		public string name, tag = "Untagged";
 		public Transform transform;
 		internal List<Component> components = new List<Component> ();
+		// Set when its scene is unloaded; the engine then refuses it.
+		internal bool destroyed;
 		public bool activeSelf { get; private set; } = true;
 		public bool active { get { return activeInHierarchy; } }
 		public bool activeInHierarchy {
@@ -62,6 +64,9 @@ namespace UnityEngine {
 			PlayerLoop.objects.Add (this);
 		}
 		public void SetActive (bool value) {
+			if (destroyed) {
+				throw new InvalidOperationException ("The GameObject " + name + " has been destroyed");
+			}
 			activeSelf = value;
 		}
 		public T AddComponent<T> () where T : Component, new() {
@@ -229,6 +234,7 @@ namespace UnityEngine {
 		}
 		public static void Frame (float seconds) {
 			if (pendingLevel >= 0) {
+				objects.ForEach (o => o.destroyed = true);
 				objects.Clear ();
 				timers.Clear ();
 				Application.loadedLevel = pendingLevel;
