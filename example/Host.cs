@@ -233,9 +233,9 @@ public static class Host {
 
 		// Per level a spawn point and a group of as many checkpoints as gameplay.Start counts.
 		int[] counts = { 4, 5, 5, 4, 6, 7, 8, 9, 11, 12, 8, 8, 7, 9, 7 };
-		game.positions = new GameObject [15];
+		game.positions = new GameObject [counts.Length];
 		game.checkPointLevel = Make ("checkPointLevel", null);
-		for (int level = 0; level < 15; level++) {
+		for (int level = 0; level < counts.Length; level++) {
 			game.positions [level] = Place ("spawn" + (level + 1), null, level * 1000, 0);
 			GameObject group = Make ("level" + (level + 1), game.checkPointLevel, false);
 			for (int i = 0; i < counts [level]; i++) {
