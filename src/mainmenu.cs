@@ -246,11 +246,11 @@ else if (btn_name == "RaceBtn") {
 		AdsManager.Instance.NativeaSmalldestroy();
 		print (currentCar);
 	}
-	public void leftRight(string indx){
-	        if (indx == "right") {
+	public void leftRight(string direction){
+	        if (direction == "right") {
 			audio.PlayOneShot (Buttonaudiclip , 1f);
 			index++;
-		} else if (indx == "left") {
+		} else if (direction == "left") {
 			audio.PlayOneShot (Buttonaudiclip , 1f);
 			index--;
 		}
@@ -261,8 +261,8 @@ else if (btn_name == "RaceBtn") {
 		} else if (index < 0) {
 			index = 3;
 		}
-		foreach(Transform arr in cars.transform){
-			arr.gameObject.SetActive (false);
+		foreach(Transform car in cars.transform){
+			car.gameObject.SetActive (false);
 		}
 		cars.transform.GetChild (index).gameObject.SetActive (true);
 		if (PlayerPrefs.GetInt ("Car" + index) == 1) {
